@@ -107,4 +107,88 @@ public class JobTests
 			Assert.Contains(MainMenu, play.Do("click BACK_TO_MENU", "wait 1", "show"));
 		}
 	}
+
+	[Fact]
+	public void TheInstructionPagesWrapAndGoBack()
+	{
+		using (Play play = new Play()) {
+			string[] headers = { "Chain Reaction", "Challenge", "Score Attack", "Chain Reaction" };
+			string shown = play.Do("wait 2", "click INSTRUCTIONS", "wait 1", "show");
+			foreach (string header in headers) {
+				Assert.Contains("text: " + header + "\n", shown);
+				shown = play.Do("click MORE", "wait 1", "show");
+			}
+			Assert.Contains(MainMenu, play.Do("click BACK_TO_MENU", "wait 1", "show"));
+		}
+	}
+
+	[Fact]
+	public void TheCreditsLinkOpensTheAddress()
+	{
+		using (Play play = new Play()) {
+			Assert.Contains("text: Made by the Blobs team", play.Do("wait 2", "click CREDITS", "wait 1", "show"));
+			Assert.Contains("open url: http://www.studio.example", play.Do("click CREDITS_LINK"));
+			Assert.Contains(MainMenu, play.Do("click BACK_TO_MENU", "wait 1", "show"));
+		}
+	}
+
+	[Fact]
+	public void QuitAsksFirst()
+	{
+		using (Play play = new Play()) {
+			Assert.Contains("text: Really quit?", play.Do("wait 2", "click QUIT", "wait 1", "show"));
+			Assert.Contains(MainMenu, play.Do("click BACK_TO_MENU", "wait 1", "show"));
+			Assert.Contains("text: Really quit?", play.Do("key Escape", "wait 1", "show"));
+			Assert.Contains(MainMenu, play.Do("key Escape", "wait 1", "show"));
+			play.Do("key Escape", "wait 1", "click QUIT", "wait 1");
+			Assert.True(Engine.quit);
+		}
+	}
+
+	[Fact]
+	public void FastForwardAndSlowMotionChangeTheSpeedWhileHeld()
+	{
+		using (Play play = new Play()) {
+			play.Do("wait 2");
+			float[] expected = { 5f, 0.2f };
+			string[] buttons = { "Fast Forward", "Slow Motion" };
+			for (int i = 0; i < 2; i++) {
+				float start = Time.time;
+				play.Do("hold " + buttons[i] + " 1");
+				Assert.Equal((1f + 29f * expected[i]) / 30f, Time.time - start, 3);
+				start = Time.time;
+				play.Do("wait 1");
+				Assert.Equal((expected[i] + 29f) / 30f, Time.time - start, 3);
+			}
+		}
+	}
+
+	[Fact]
+	public void TheSavedVolumeIsAppliedAtStart()
+	{
+		using (Play play = new Play()) {
+			PlayerPrefs.SetFloat("Volume", 0.5f);
+			Assert.Contains("sound: music at volume 0.5", play.Do("wait 2"));
+		}
+	}
+
+	[Fact]
+	public void TheTextsFollowTheSystemLanguage()
+	{
+		using (Play play = new Play()) {
+			PlayerPrefs.SetInt("EndlessSaveGameLevel", 1233);
+			ProcessStartInfo start = new ProcessStartInfo("dotnet", "Host.dll --seed 1 --prefs " + play.PrefsPath);
+			start.WorkingDirectory = System.AppContext.BaseDirectory;
+			start.Environment["LANG"] = "fr_FR.UTF-8";
+			start.Environment.Remove("LC_ALL");
+			start.Environment.Remove("LC_MESSAGES");
+			start.RedirectStandardInput = start.RedirectStandardOutput = true;
+			Process host = Process.Start(start);
+			host.StandardInput.Write("wait 2\nshow\nclick CHALLENGE_MODE_SELECT\nwait 1\nshow\nquit\n");
+			string shown = host.StandardOutput.ReadToEnd().Replace("\u202f", " ").Replace("\u00a0", " ");
+			host.WaitForExit();
+			Assert.Contains("button CHALLENGE_MODE_SELECT: Défi", shown);
+			Assert.Contains("text: Niveau 1 234", shown);
+		}
+	}
 }
