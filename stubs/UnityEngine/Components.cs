@@ -133,7 +133,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
 		public void SetColor(string property, Color c) { colors[property] = c; }
-		public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
 		public void SetFloat(string property, float f) { floats[property] = f; }
 	}
 

@@ -122,8 +122,7 @@ namespace UnityEngine
 			MethodInfo m = FindMethod(c.GetType(), message);
 			if (m == null) return;
 			try {
-				object result = m.Invoke(c, null);
-				if (result is IEnumerator && c is MonoBehaviour) ((MonoBehaviour)c).StartCoroutine((IEnumerator)result);
+				m.Invoke(c, null);
 			}
 			catch (TargetInvocationException e) {
 				Debug.LogError(e.InnerException.ToString());
