@@ -47,7 +47,7 @@ public static class Scenes
 		ui.threeButtonMenuPrefab = TwoButtonMenu("Three Button Menu", typeof(ThreeButtonMenuScreen), button).gameObject;
 
 		MenuController menus = Add<MenuController>(Obj("Menu Controller", prefabs, 0f, 0f));
-		MainMenuScreen main = Menu<MainMenuScreen>("Main Menu", button);
+		MainMenuScreen main = Menu("Main Menu", typeof(MainMenuScreen), button) as MainMenuScreen;
 		main.challengeGameTransform = Obj("Challenge", main.transform, -1.25f, 1f).transform;
 		main.scoreAttackGameTransform = Obj("Score Attack", main.transform, 1.25f, 1f).transform;
 		main.highScoresTransform = Obj("High Scores", main.transform, -1.25f, 0f).transform;
@@ -55,13 +55,13 @@ public static class Scenes
 		main.creditsTransform = Obj("Credits", main.transform, -1.25f, -1f).transform;
 		main.exitButtonTransform = Obj("Exit", main.transform, 1.25f, -1f).transform;
 		menus.mainMenuPrefab = main.gameObject;
-		HighScoreScreen scores = Menu<HighScoreScreen>("High Scores", button);
+		HighScoreScreen scores = Menu("High Scores", typeof(HighScoreScreen), button) as HighScoreScreen;
 		scores.headerTextMesh = Text(scores.transform, "Header", 0f, 2f);
 		scores.highScoreValueTextMesh = Text(scores.transform, "Scores", -1f, 0.5f);
 		scores.highScoreDateTextMesh = Text(scores.transform, "Dates", 1.5f, 0.5f);
 		scores.backButtonTransform = Obj("Back", scores.transform, 0f, -2f).transform;
 		menus.highScoresPrefab = scores.gameObject;
-		CreditsScreen credits = Menu<CreditsScreen>("Credits", button);
+		CreditsScreen credits = Menu("Credits", typeof(CreditsScreen), button) as CreditsScreen;
 		credits.creditsTextMesh = Text(credits.transform, "Credits Text", 0f, 1f);
 		credits.backButtonTransform = Obj("Back", credits.transform, 0f, -2f).transform;
 		GameObject link = Obj("Button (CREDITS_LINK)", credits.transform, 0f, -0.75f, typeof(Renderer), typeof(BoxCollider), typeof(HitColliderOpenURL));
@@ -116,7 +116,7 @@ public static class Scenes
 
 	static GameObject GameControllerPrefab(string name, Type type)
 	{
-		GameController controller = Add(Obj(name, prefabs, 0f, 0f), type) as GameController;
+		GameController controller = Obj(name, prefabs, 0f, 0f, type).GetComponent(type) as GameController;
 		controller.blobPrefabs = new GameObject[3];
 		Color[] colors = { Color.red, Color.green, new Color(0f, 0f, 1f) };
 		for (int i = 0; i < 3; i++) {
@@ -163,17 +163,16 @@ public static class Scenes
 		return go;
 	}
 
-	static T Menu<T>(string name, GameObject button) where T : MenuScreen
+	static MenuScreen Menu(string name, Type type, GameObject button)
 	{
-		T menu = Add<T>(Obj(name, prefabs, 0f, 0f, typeof(Animation)));
+		MenuScreen menu = Obj(name, prefabs, 0f, 0f, typeof(Animation), type).GetComponent(type) as MenuScreen;
 		menu.buttonPrefab = button;
 		return menu;
 	}
 
 	static TwoButtonMenuScreen TwoButtonMenu(string name, Type type, GameObject button)
 	{
-		TwoButtonMenuScreen menu = Add(Obj(name, prefabs, 0f, 0f, typeof(Animation)), type) as TwoButtonMenuScreen;
-		menu.buttonPrefab = button;
+		TwoButtonMenuScreen menu = Menu(name, type, button) as TwoButtonMenuScreen;
 		menu.headerTextMesh = Text(menu.transform, "Header", 0f, 1.5f);
 		menu.subHeaderTextMesh = Text(menu.transform, "Subheader", 0f, 0.5f);
 		menu.leftButton.transform = Obj("Left", menu.transform, -2.2f, -1.5f).transform;
@@ -224,6 +223,5 @@ public static class Scenes
 	}
 
 	static T Add<T>(GameObject go) where T : Component { return go.AddComponent(typeof(T)) as T; }
-	static Component Add(GameObject go, Type type) { return go.AddComponent(type); }
 	static T Get<T>(GameObject go) where T : Component { return go.GetComponent(typeof(T)) as T; }
 }

@@ -13,15 +13,11 @@ public class AnimatedSprite : MonoBehaviour {
 	// Seconds per one-frame step towards the target frame.
 	public float frameTime = 1f / 15f;
 
-	Mode currentMode = Mode.None;
 	int frame;
 	int targetFrame;
 	float time;
 
-	public Mode CurrentMode {
-		get {return currentMode;}
-		set {currentMode = value;}
-	}
+	public Mode CurrentMode { get; set; }
 
 	void Awake () {
 		renderer.material.mainTextureScale = new Vector2 (1f / frameCount, 1f);
@@ -34,7 +30,7 @@ public class AnimatedSprite : MonoBehaviour {
 	}
 
 	void Update () {
-		if (currentMode != Mode.AnimateToParametric) {
+		if (CurrentMode != Mode.AnimateToParametric) {
 			return;
 		}
 		if (frame == targetFrame) {

@@ -126,21 +126,19 @@ public class Blob : MonoBehaviour {
 	void UpdateMoving () {
 		Rect area = GameController.Instance.PlayableArea;
 		Vector3 position = transform.position + velocity * Time.deltaTime;
-		if (position.x < area.xMin) {
-			position.x = area.xMin;
-			velocity.x = Mathf.Abs (velocity.x);
-		} else if (position.x > area.xMax) {
-			position.x = area.xMax;
-			velocity.x = -Mathf.Abs (velocity.x);
-		}
-		if (position.y < area.yMin) {
-			position.y = area.yMin;
-			velocity.y = Mathf.Abs (velocity.y);
-		} else if (position.y > area.yMax) {
-			position.y = area.yMax;
-			velocity.y = -Mathf.Abs (velocity.y);
-		}
+		Bounce (ref position.x, ref velocity.x, area.xMin, area.xMax);
+		Bounce (ref position.y, ref velocity.y, area.yMin, area.yMax);
 		transform.position = position;
+	}
+
+	static void Bounce (ref float position, ref float velocity, float min, float max) {
+		if (position < min) {
+			position = min;
+			velocity = Mathf.Abs (velocity);
+		} else if (position > max) {
+			position = max;
+			velocity = -Mathf.Abs (velocity);
+		}
 	}
 
 	void EntryShrinking () {

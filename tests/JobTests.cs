@@ -30,7 +30,7 @@ public class JobTests
 			Assert.Matches("sound: explosion a.*\n(.*\n)*sound: explosion b", end);
 			Assert.Contains("analytics: challenge level 0 won 1", end);
 			Assert.Contains("text: You win!", end);
-			Assert.Equal(1, PlayerPrefs.GetInt("EndlessSaveGameLevel"));
+			Assert.Equal(1, PlayerPrefs.GetInt("EndlessSaveGameLevel", 0));
 			Assert.Contains("text: Level 2\ntext: Destroy 3 of 7 blobs", play.Do("click NEXT_LEVEL", "wait 2", "show"));
 		}
 	}
@@ -42,7 +42,7 @@ public class JobTests
 			play.Do("wait 2", "click CHALLENGE_MODE_SELECT", "wait 3", "tap 1 1", "wait 5");
 			string end = play.Do("show");
 			Assert.Contains("text: You lose\ntext: Destroyed 0 of 2 needed", end);
-			Assert.Equal(0, PlayerPrefs.GetInt("EndlessSaveGameLevel"));
+			Assert.Equal(0, PlayerPrefs.GetInt("EndlessSaveGameLevel", 0));
 			Assert.Contains("text: Level 1", play.Do("click RETRY", "wait 2", "show"));
 		}
 	}

@@ -56,7 +56,7 @@ public class RuleTests
 				Play.Private(controller, "NumTouchesLeft", 2);
 				Play.Private(controller, "Score", 49);
 				Assert.Equal("5", Kill(controller, (Blob)Object.FindObjectsOfType(typeof(Blob))[0]));
-				Assert.Equal(System.Math.Max(saved, 50), PlayerPrefs.GetInt("ChallengeCheckpoint"));
+				Assert.Equal(System.Math.Max(saved, 50), PlayerPrefs.GetInt("ChallengeCheckpoint", 0));
 				Assert.Equal(100, Play.Private(controller, "GetNextCheckpoint"));
 			}
 		}

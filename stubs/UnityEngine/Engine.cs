@@ -74,7 +74,7 @@ namespace UnityEngine
 				Object o = destroyQueue[i].Key;
 				destroyQueue.RemoveAt(i--);
 				if (o is GameObject) DestroyGameObject((GameObject)o);
-				else if (o is Component && o != null) DestroyComponent((Component)o);
+				else DestroyComponent((Component)o);
 			}
 			if (levelToLoad >= 0) {
 				int level = levelToLoad;
@@ -129,13 +129,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static Coroutine Run(Coroutine co)
-		{
-			Resume(co);
-			return co;
-		}
-
-		static void Resume(Coroutine co)
+		internal static void Resume(Coroutine co)
 		{
 			coroutines.Remove(co);
 			if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy) return;

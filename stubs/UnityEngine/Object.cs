@@ -49,7 +49,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 		public bool active { get { return activeSelf; } set { activeSelf = value; Engine.Refresh(this); } }
 		public bool activeInHierarchy { get { return !destroyed && activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
@@ -151,12 +150,18 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Run(new Coroutine { owner = this, routine = routine }); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return Start(new Coroutine { owner = this, routine = routine }); }
 
 		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = Engine.FindMethod(GetType(), methodName);
-			return Engine.Run(new Coroutine { owner = this, routine = (IEnumerator)m.Invoke(this, null), methodName = methodName });
+			return Start(new Coroutine { owner = this, routine = (IEnumerator)m.Invoke(this, null), methodName = methodName });
+		}
+
+		static Coroutine Start(Coroutine co)
+		{
+			Engine.Resume(co);
+			return co;
 		}
 
 		public void StopCoroutine(string methodName) { Engine.coroutines.RemoveAll(c => c.owner == this && c.methodName == methodName); }
