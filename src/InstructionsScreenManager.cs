@@ -23,9 +23,8 @@ public class InstructionsScreenManager : MonoBehaviour
 		
 		screen.rightButton.textKey = "MORE";
 		screen.rightButton.callback = () => SpawnInstructionScreenForPage(page + 1);
-		// The back keys return to the main menu but leave this manager alive, unlike the left
-		// button.
-		screen.AddHardwareCallback( () => MenuController.Instance.CurrentState = MenuController.State.MainMenu, KeyCode.Escape, KeyCode.Menu);
+		// The back keys do as the left button does.
+		screen.AddHardwareCallback(screen.leftButton.callback, KeyCode.Escape, KeyCode.Menu);
 	}
 	
 	void Awake() 

@@ -157,9 +157,9 @@ public class LevelScoreText : MonoBehaviour
     void PopText()
     {
         Text.text = DisplayString;
-        // Stops every iTween on this object, including MoveIn or MoveOut, so each pop restarts
-        // from the enlarged scale.
-        iTween.stop(gameObject);
+        // Stops only the scale iTween, so each pop restarts from the enlarged scale while MoveIn or
+        // MoveOut carries on.
+        iTween.stop(gameObject, "scale");
         transform.localScale = idleScale * scalePercentage;
         iTween.scaleTo(gameObject, scaleTime, null, idleScale, easingType);
     }

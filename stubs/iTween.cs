@@ -44,6 +44,13 @@ public class iTween : MonoBehaviour
 		}
 	}
 
+	public static void stop(GameObject target, string type)
+	{
+		foreach (iTween tween in target.GetComponents(typeof(iTween))) {
+			if (tween.kind.ToString().ToLower() == type) Destroy(tween);
+		}
+	}
+
 	void Update()
 	{
 		if (delay > 0f) {

@@ -91,7 +91,10 @@ public class JobTests
 			PlayerPrefs.SetInt("ChallengeCheckpoint", 50);
 			string menu = play.Do("wait 2", "click SCORE_ATTACK_MODE_SELECT", "wait 1", "show");
 			Assert.Contains("text: Score Attack\ntext: Checkpoint: 50 /  / Next checkpoint at 100", menu);
-			Assert.Contains("text: Score: 50 / Checkpoint: 100", play.Do("click CONTINUE", "wait 2", "show"));
+			Assert.Contains("text: Score: 50 / Checkpoint: 100", play.Do("click CONTINUE", "wait 1", "show"));
+			Play.Private(GameController.Instance, "Score", 51);
+			play.Do("wait 2");
+			Assert.Equal(0f, (Object.FindObjectsOfType(typeof(LevelScoreText))[0] as LevelScoreText).transform.localPosition.y, 3);
 		}
 	}
 
