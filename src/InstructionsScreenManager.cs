@@ -23,7 +23,6 @@ public class InstructionsScreenManager : MonoBehaviour
 		
 		screen.rightButton.textKey = "MORE";
 		screen.rightButton.callback = () => SpawnInstructionScreenForPage(page + 1);
-		// The back keys do as the left button does.
 		screen.AddHardwareCallback(screen.leftButton.callback, KeyCode.Escape, KeyCode.Menu);
 	}
 	

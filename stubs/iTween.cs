@@ -37,17 +37,12 @@ public class iTween : MonoBehaviour
 	public static void scaleTo(GameObject target, float time, float? delay, Vector3 scale, EasingType easing) { Add(target, Kind.Scale, time, delay, easing).to = scale; }
 	public static void colorTo(GameObject target, float time, float? delay, Color color) { Add(target, Kind.Color, time, delay, EasingType.linear).toColor = color; }
 
-	public static void stop(GameObject target)
-	{
-		foreach (Component tween in target.GetComponents(typeof(iTween))) {
-			Destroy(tween);
-		}
-	}
+	public static void stop(GameObject target) { stop(target, null); }
 
 	public static void stop(GameObject target, string type)
 	{
 		foreach (iTween tween in target.GetComponents(typeof(iTween))) {
-			if (tween.kind.ToString().ToLower() == type) Destroy(tween);
+			if (type == null || tween.kind.ToString().ToLower() == type) Destroy(tween);
 		}
 	}
 
